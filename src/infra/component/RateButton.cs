@@ -1,0 +1,22 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+
+namespace com.evnetec.infra.component {
+  [RequireComponent(typeof(Button))]
+  public class RateButton : MonoBehaviour {
+
+    [SerializeField]
+    protected string AndroidAppID;
+    [SerializeField]
+    protected string IOSAppID;
+
+    private void Start() {
+      this.GetComponent<Button>().onClick.AddListener(this.Rate);
+    }
+
+    private void Rate() {
+      Application.OpenURL("market://details?id=" + this.AndroidAppID);
+    }
+  }
+}
