@@ -79,7 +79,7 @@ namespace com.evnetec.infra.tutorial {
       // but before it is read below.
       yield return null;
 
-      this.PopupInstance = Torritec.Popup.Show(this.Popup);
+      this.PopupInstance = Flipflop.Popup.Show(this.Popup);
       this.PopupInstance.Resolver = this._resolver;
 
       int len = data.Pages.Length;

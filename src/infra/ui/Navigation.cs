@@ -13,7 +13,7 @@ namespace com.evnetec.infra.ui {
     /// LastChance returns true, which the base never does.
     /// </summary>
     public void Back() {
-      Popup currentPopup = Torritec.Popup.ActivePopup;
+      Popup currentPopup = Flipflop.Popup.ActivePopup;
       if (currentPopup != null && currentPopup.ClosableByNavigation) {
         currentPopup.Close();
         return;

@@ -8,6 +8,15 @@ namespace com.evnetec.smartturns.market
     /// </summary>
     public class ColorTheme
     {
+        /// <summary>
+        /// Element tags of the block colours, as the theme files name them.
+        /// </summary>
+        public static class Colors
+        {
+            public const string Block    = "Block";
+            public const string BlockTwo = "BlockTwo";
+        }
+
         public int ID { get; set; }
 
         public UIColorTheme Theme { get; set; }

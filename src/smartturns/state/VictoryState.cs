@@ -11,6 +11,9 @@ namespace com.evnetec.smartturns.state
 		{
 			var game = Game.Instance;
 			var classicMode = game.Mode as ClassicMode;
+			// The life won every fifth Challenge level is given as the win is shown.
+			if (game.Level.IsLevelEligibleToWinALife)
+				game.Mode.PlayerHealth.AddLife();
 			// Difficulty is reported one-based; non-classic modes report zero stars.
 			GameAnalytics.LevelCompleted(game.Mode.Name, game.Level.Difficulty + 1, game.Mode.PlayerHealth.Lives, game.Wallet.Value, classicMode != null ? classicMode.StarsEarned : 0);
 		}

@@ -52,9 +52,9 @@ namespace com.evnetec.infra.ui.bubble {
       // have taken effect.
       yield return null;
 
-      if (arrowPosition != BubbleArrowPosition.Middle) {
+      if (arrowPosition != BubbleArrowPosition.None) {
         // ArrowPositions[k - 1] serves the enum value k, so the array order must follow the enum.
-        // Middle shows no arrow.
+        // None shows no arrow.
         this.Arrow.position = this.ArrowPositions[(int)arrowPosition - 1].position;
         this.Arrow.gameObject.SetActive(true);
       } else {
@@ -99,7 +99,7 @@ namespace com.evnetec.infra.ui.bubble {
 
     public void Close(TweenCallback onComplete) {
       // onComplete fires when the longest tween ends. With the defaults that is 0.4 s with an
-      // arrow, but only the 0.2 s fade for Middle.
+      // arrow, but only the 0.2 s fade for None.
       Sequence seq = DOTween.Sequence().OnComplete(onComplete);
       seq.Insert(0f, this.CanvasGroup.DOFade(0f, this.CloseDuration * 0.5f).SetEase(this.CloseAlphaEase));
 

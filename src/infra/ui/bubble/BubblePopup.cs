@@ -6,7 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using com.evnetec.infra.ui.popup;
-using com.evnetec.infra.utils;
+using com.evnetec.infra.util;
 
 using DG.Tweening;
 

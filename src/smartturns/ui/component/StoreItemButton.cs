@@ -1,6 +1,6 @@
 using com.evnetec.infra.localization;
 using com.evnetec.infra.store;
-using com.evnetec.infra.utils;
+using com.evnetec.infra.util;
 using com.evnetec.smartturns.core;
 using com.evnetec.smartturns.store;
 using UnityEngine;
