@@ -91,11 +91,14 @@ namespace com.evnetec.smartturns.core
         }
 
         /// <summary>
-        /// Switches to the menu track at once without waiting for the playing track to end.
+        /// Switches to the menu track at once without waiting for the playing track to end, and
+        /// drops a stage change still waiting for it.
         /// </summary>
         public void ExitLevel()
         {
             _music.VolumeFadeTo(MenuFadeDuration, MenuVolume);
+            StopAllCoroutines();
+            _music.Source.loop = true;
             Stage = 0;
         }
     }
