@@ -121,6 +121,7 @@ namespace com.evnetec.smartturns.mode
 			{
 				HistoryPrice.Setup(0, 0);
 				PlayerHealth.Setup(MaxLives);
+				Achievements.PerfectoLost = Achievements.RegretNothingLost = autosave.PerfectoLost = autosave.RegretNothingLost = false;
 				return null;
 			}
 			
@@ -324,7 +325,7 @@ namespace com.evnetec.smartturns.mode
 				return -1;
 			}
 			// Any undo disqualifies this achievement for the rest of the run.
-			Achievements.RegretNothingLost = true;
+			AutoSave.RegretNothingLost = Achievements.RegretNothingLost = true;
 			HistoryPrice.Back();
 			return index;
 		}
