@@ -154,7 +154,9 @@ namespace Host
             foreach( var label in EngineHost.GuiLabels ) screen.AppendLine( "gui label: " + label );
             if( EngineHost.GuiButtons.Count > 0 ) screen.AppendLine( "gui buttons: " + string.Join( ", ", EngineHost.GuiButtons ) );
             foreach( var url in EngineHost.OpenedUrls ) screen.AppendLine( "opened: " + url );
+            foreach( var call in EngineHost.AndroidCalls ) screen.AppendLine( "android: " + call );
             if( EngineHost.QuitRequested ) screen.AppendLine( "quit requested" );
+            if( Scene.ServerTime.Ready ) screen.AppendLine( "server time: " + ( Scene.ServerTime.Success ? Scene.ServerTime.LastTime.ToString( "yyyy-MM-dd HH:mm:ss" ) : "failed" ) );
             return screen.ToString();
         }
 
