@@ -38,6 +38,14 @@ namespace com.evnetec.infra.health
         }
 
         /// <summary>
+        /// When the life now being recharged began (the last one earned, or the loss from full).
+        /// </summary>
+        public DateTime LastTimeEarnedLife
+        {
+            get { return _nextLife.AddSeconds( -_seconds ); }
+        }
+
+        /// <summary>
         /// Adds the lives earned since lastTimeEarnedLife, up to maxLives, and sets the health.
         /// </summary>
         public void Setup( DateTime lastTimeEarnedLife, int lives, int maxLives )

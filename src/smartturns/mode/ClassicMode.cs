@@ -100,8 +100,13 @@ namespace com.evnetec.smartturns.mode
 			}
 
 			HealthRecharger.Setup(_progress.Data.LastTimeEarnedLife, _progress.Data.Lives, MaxLives);
-			// Cleared after the penalty so the same interrupted level is not charged twice.
+			// Setting up the health stamps the time as now: the recharger's is kept, so that a new visit or
+			// a restart goes on with the countdown.
+			_progress.Data.LastTimeEarnedLife = HealthRecharger.LastTimeEarnedLife;
+			_progress.Save();
+			// Cleared after the penalty, and saved, so the same interrupted level is not charged twice.
 			_autoSave.Data.WasPlaying = false;
+			_autoSave.Save();
 		}
 
 		public override InitializationData GameStart()
