@@ -419,6 +419,8 @@ namespace Host
             Button( popup.transform, "Previous", "<", panel, "PreviousPage" );
             Button( popup.transform, "Next", ">", panel, "NextPage" );
             CloseButton( popup );
+            var nextLife = Obj( "NextLife", popup.transform );
+            Add<AutoHealthRechargerView>( nextLife ).Label = Text( nextLife.transform, "Countdown" );
             popup.Levels = panel;
             popup.HeartPurchasingPopup = BuildHeartPopup( store );
             return popup;
