@@ -48,10 +48,12 @@ namespace Host
         }
 
         /// <summary>
-        /// A touch at the centre of the cell, through the grid's input as the event system sends it.
+        /// A touch at the centre of the cell, through the grid's input as the event system sends it;
+        /// false when no level is on.
         /// </summary>
-        public void Tap( int row, int col )
+        public bool Tap( int row, int col )
         {
+            if( !Scene.Level.IsPlaying ) return false;
             var input = Scene.Input;
             var scale = input.transform.localScale;
             var rows  = scale.y;
@@ -60,6 +62,7 @@ namespace Host
             var world = input.transform.position;
             input.Touch( new PointerEventData( null ) { position = new Vector2( world.x + local.x * cols, world.y + local.y * rows ) } );
             Wait( StepSeconds );
+            return true;
         }
 
         /// <summary>

@@ -33,7 +33,7 @@ namespace Host
                 {
                     case "tap":
                         var cell = rest.Split( ' ' );
-                        driver.Tap( int.Parse( cell[ 0 ] ), int.Parse( cell[ cell.Length - 1 ] ) );
+                        if( !driver.Tap( int.Parse( cell[ 0 ] ), int.Parse( cell[ cell.Length - 1 ] ) ) ) Console.WriteLine( "no level is on" );
                         break;
                     case "press":
                         if( !driver.Press( rest ) ) Console.WriteLine( "no button " + rest );
