@@ -64,11 +64,10 @@ namespace com.evnetec.smartturns.market
 
             // Id is masked to 0..63 so the shift stays inside the 64-bit mask.
             _data.PurchasedThemes |= 1UL << (theme.ID & 0x3f);
+            PurchasedThemesCount = BitUtil.CountBits(_data.PurchasedThemes);
 
             CheckPriceIncrement();
             _persistence.Save();
-
-            PurchasedThemesCount = BitUtil.CountBits(_data.PurchasedThemes);
 
             Achievements.ThemePurchased();
             
