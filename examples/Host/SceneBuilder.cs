@@ -572,7 +572,7 @@ namespace Host
             var t = popup.transform;
             var coins = Button( t, "Use coins", "Use coins", popup, "UseCoins" );
             var video = Button( t, "Watch video", "Watch video", popup, "ShowAd" );
-            Fields( popup, "ValueLabel", Text( coins.transform, "Price" ), "ValueButtonSound", Add<ButtonSound>( coins.gameObject ),
+            Fields( popup, "ValueLabel", Text( t, "Price" ), "ValueButtonSound", Fields( Add<ButtonSound>( coins.gameObject ), "SoundID", "button" ),
                 "CoinSpendSound", "coins", "VideoAdButton", video, "StorePopup", store );
             CloseButton( popup );
             return popup;

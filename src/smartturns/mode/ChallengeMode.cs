@@ -160,9 +160,9 @@ namespace com.evnetec.smartturns.mode
 
 			// update the autosave data (if this starts from a loaded game, it should be the same)
 			var autosave = AutoSave;
-			// Kept in sync even on a restore, so the next Save writes the level currently on
-			// screen.
-			autosave.PlayerGrid = data.PlayerGridData;
+			// A restore keeps the saved grid; a new level starts from its own.
+			if (!alreadyInitialized)
+				autosave.PlayerGrid = data.PlayerGridData;
 			autosave.LevelID = levelIndex;
 			autosave.LevelData = data;
 			
@@ -179,6 +179,7 @@ namespace com.evnetec.smartturns.mode
 			autosave.History = History.Content;
 			autosave.HistoryIndex = 0;
 			autosave.LevelBackCount = HistoryPrice.LevelBackCount;
+			autosave.GameBackCount = HistoryPrice.GameBackCount;
 
 			// show tutorial in the beginning
 			if (levelIndex == 0)
