@@ -7,6 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using com.evnetec.infra.core;
 using com.evnetec.smartturns.level.board;
+using com.evnetec.smartturns.ui.component;
 
 namespace Host
 {
@@ -127,6 +128,13 @@ namespace Host
                 foreach( var button in popup.GetComponentsInChildren<Button>() )
                     if( button.gameObject.activeInHierarchy )
                         screen.Append( "  [" ).Append( Label( button ) ).Append( button.interactable ? "]" : "] (disabled)" ).AppendLine();
+                foreach( var icons in popup.GetComponentsInChildren<AnimatedIconsPanel>() )
+                {
+                    screen.Append( "  " ).Append( icons.name ).Append( ": " );
+                    foreach( var icon in icons.GetComponentsInChildren<Animator>() )
+                        screen.Append( icon.GetBool( "filled" ) ? '*' : 'o' );
+                    screen.AppendLine();
+                }
             }
 
             var level = Scene.Level;

@@ -505,7 +505,7 @@ namespace Host
         private static Popup BuildPausePopup()
         {
             var popup = NewPopup<PausePopup>( "PausePopup" );
-            popup.LivesView = Icons<AnimatedIconsPanel>( popup.transform, "Lives", false );
+            popup.LivesView = Icons<LivesView>( popup.transform, "Lives", false );
             Button( popup.transform, "Resume", "Resume", popup, "Close" );
             Button( popup.transform, "Exit", "Exit", popup, "Exit" );
             return popup;
