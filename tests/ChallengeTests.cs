@@ -20,7 +20,7 @@ namespace Tests
             return (ChallengeMode)play.Game.GetMode( GameModes.Challenge );
         }
 
-        public static void TapMove( Play play, int i )
+        internal static void TapMove( Play play, int i )
         {
             var level = Mode( play ).AutoSave.LevelData;
             play.Driver.Tap( level.Moves[ i ] / level.Cols, level.Moves[ i ] % level.Cols );
@@ -29,7 +29,7 @@ namespace Tests
         /// <summary>
         /// Taps the first cell that is none of the level's moves.
         /// </summary>
-        public static void Miss( Play play, int times )
+        internal static void Miss( Play play, int times )
         {
             var level = Mode( play ).AutoSave.LevelData;
             var cell = 0;
@@ -37,7 +37,7 @@ namespace Tests
             for( var i = 0; i < times; i++ ) play.Driver.Tap( cell / level.Cols, cell % level.Cols );
         }
 
-        public static void Win( Play play )
+        internal static void Win( Play play )
         {
             var level = Mode( play ).AutoSave.LevelData;
             foreach( var move in level.Moves ) play.Driver.Tap( move / level.Cols, move % level.Cols );

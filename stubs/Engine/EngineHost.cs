@@ -32,20 +32,11 @@ namespace UnityEngine
         public static readonly List<string> AndroidCalls = new List<string>();
         public static readonly List<string> LoadedScenes = new List<string>();
         public static string ActiveSceneName { get; set; } = "";
-        /// <summary>Every Debug line ("LOG ...", "WARNING ...", "ERROR ...", "EXCEPTION ...").</summary>
-        public static readonly List<string> Logs = new List<string>();
         /// <summary>Exceptions thrown by scripts called from the engine (logged, and the loop goes on).</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
-        /// <summary>Debug lines also go to stderr (never stdout).</summary>
-        public static bool LogToStderr { get; set; } = true;
         public static string PersistentDataPath { get; set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "engine-standin");
-        public static int FrameCount { get { return frame; } }
 
-        /// <summary>Called at the end of Reset (e.g. for other stand-ins to clear their state).</summary>
-        public static event Action Resetting;
 
-        public static IReadOnlyList<GameObject> AllObjects { get { return objects.ToList(); } }
-        public static IReadOnlyList<GameObject> Roots { get { return objects.Where(o => o.transform.parent == null).ToList(); } }
 
         public static void PressKey(KeyCode key) { pendingKeys.Add(key); }
         public static void PressGuiButton(string text) { pendingGuiPress = text; }
@@ -54,7 +45,6 @@ namespace UnityEngine
             foreach (var c in components.ToArray())
                 if (c is MonoBehaviour m && m.isActiveAndEnabled) Lifecycle.Call(m, "OnApplicationFocus", focused);
         }
-        public static void SetScreenSize(int width, int height) { Screen.width = width; Screen.height = height; }
 
         /// <summary>Runs the action from the frame loop once the game time has advanced by seconds.</summary>
         public static void After(float seconds, Action action)
@@ -73,10 +63,9 @@ namespace UnityEngine
             GuiLabels = new List<string>(); GuiButtons = new List<string>();
             now = 0; frame = 0; Time.deltaTime = 0;
             OpenedUrls.Clear(); QuitRequested = false; AndroidCalls.Clear(); LoadedScenes.Clear(); ActiveSceneName = "";
-            Logs.Clear(); Exceptions.Clear(); AudioSource.Log.Clear(); Resources.cache.Clear();
+            Exceptions.Clear(); AudioSource.Log.Clear(); Resources.cache.Clear();
             Screen.sleepTimeout = SleepTimeout.SystemSetting;
             Social.ResetStandIn();
-            if (Resetting != null) Resetting();
         }
 
         /// <summary>One frame: Start, Update, timers, coroutines, animators, OnGUI,
@@ -143,8 +132,7 @@ namespace UnityEngine
 
         internal static void Log(string line)
         {
-            Logs.Add(line);
-            if (LogToStderr) Console.Error.WriteLine(line);
+            Console.Error.WriteLine(line);
         }
     }
 

@@ -156,7 +156,7 @@ namespace UnityEngine
         public static string persistentDataPath { get { return EngineHost.PersistentDataPath; } }
     }
 
-    /// <summary>Lines go to EngineHost.Logs and to stderr, never to stdout.</summary>
+    /// <summary>Lines go to stderr, never to stdout.</summary>
     public static class Debug
     {
         public static void Log(object message) { EngineHost.Log("LOG " + message); }

@@ -28,10 +28,6 @@ namespace UnityEngine.Events
             _persistent.Add(new PersistentCall { Target = target, Method = methodName, Argument = argument });
         }
 
-        public int GetPersistentEventCount() { return _persistent.Count; }
-        public Object GetPersistentTarget(int index) { return _persistent[index].Target; }
-        public string GetPersistentMethodName(int index) { return _persistent[index].Method; }
-
         protected void InvokePersistent()
         {
             foreach (var call in _persistent.ToArray())

@@ -23,16 +23,11 @@ namespace GoogleMobileAds.Api
         /// <summary>The banners created and not yet destroyed.</summary>
         public static readonly List<BannerView> Live = new List<BannerView>();
 
-        public string AdUnitId { get; private set; }
-        public AdSize Size { get; private set; }
-        public AdPosition Position { get; private set; }
+        /// <summary>Whether an ad was asked for.</summary>
         public bool Loaded { get; private set; }
 
         public BannerView(string adUnitId, AdSize size, AdPosition position)
         {
-            AdUnitId = adUnitId;
-            Size = size;
-            Position = position;
             Live.Add(this);
         }
 
