@@ -23,7 +23,6 @@ namespace UnityEngine
         }
 
         public void SetTrigger(string name) { _triggers.Add(name); }
-        public void ResetTrigger(string name) { _triggers.Remove(name); }
         public void SetBool(string name, bool value) { _bools[name] = value; }
         public bool GetBool(string name) { return _bools.TryGetValue(name, out var v) && v; }
         public void SetInteger(string name, int value) { _ints[name] = value; }
@@ -61,17 +60,15 @@ namespace UnityEngine
 
         private AnimatorTransition FindTransition()
         {
-            foreach (var anyState in new[] { true, false })
-                foreach (var t in _controller.Transitions)
-                {
-                    if ((t.From == null) != anyState) continue;
-                    if (anyState ? t.To == _state.Name : t.From != _state.Name) continue;
-                    if (t.Trigger != null && !_triggers.Contains(t.Trigger)) continue;
-                    if (t.IntParam != null && GetInteger(t.IntParam) != t.IntValue) continue;
-                    if (t.BoolParam != null && GetBool(t.BoolParam) != t.BoolValue) continue;
-                    if (t.AtEnd && _time < _state.Length) continue;
-                    return t;
-                }
+            foreach (var t in _controller.Transitions)
+            {
+                if (t.From != _state.Name) continue;
+                if (t.Trigger != null && !_triggers.Contains(t.Trigger)) continue;
+                if (t.IntParam != null && GetInteger(t.IntParam) != t.IntValue) continue;
+                if (t.BoolParam != null && GetBool(t.BoolParam) != t.BoolValue) continue;
+                if (t.AtEnd && _time < _state.Length) continue;
+                return t;
+            }
             return null;
         }
 
@@ -87,7 +84,7 @@ namespace UnityEngine
         private void Info(string what)
         {
             var state = _state;
-            var info = new AnimatorStateInfo(state.Name, state.Length, state.Length > 0 ? _time / state.Length : 0);
+            var info = new AnimatorStateInfo();
             foreach (var b in state.Behaviours.ToArray())
                 EngineHost.Safe(() =>
                 {
@@ -128,13 +125,6 @@ namespace UnityEngine
             return t;
         }
 
-        /// <summary>From any state except the target itself.</summary>
-        public AnimatorTransition AddAnyStateTransition(string to, string trigger = null, string intParam = null, int intValue = 0,
-            string boolParam = null, bool boolValue = true, bool atEnd = false)
-        {
-            return AddTransition(null, to, trigger, intParam, intValue, boolParam, boolValue, atEnd);
-        }
-
         internal AnimatorState Find(string name) { return States.FirstOrDefault(s => s.Name == name); }
     }
 
@@ -164,7 +154,7 @@ namespace UnityEngine
         public object Argument;
     }
 
-    /// <summary>Host API (controller building). From null means from any state.</summary>
+    /// <summary>Host API (controller building).</summary>
     public class AnimatorTransition
     {
         public string From, To, Trigger, IntParam, BoolParam;
@@ -172,20 +162,9 @@ namespace UnityEngine
         public bool BoolValue, AtEnd;
     }
 
+    /// <summary>Handed to the behaviours; the game's code reads nothing of it.</summary>
     public struct AnimatorStateInfo
     {
-        private readonly string _name;
-
-        internal AnimatorStateInfo(string name, float length, float normalizedTime)
-        {
-            _name = name;
-            this.length = length;
-            this.normalizedTime = normalizedTime;
-        }
-
-        public float length { get; }
-        public float normalizedTime { get; }
-        public bool IsName(string name) { return name == _name; }
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject

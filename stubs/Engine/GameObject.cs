@@ -156,7 +156,6 @@ namespace UnityEngine
         public Transform parent { get { return _parent; } set { SetParent(value, true); } }
         public int childCount { get { return _children.Count; } }
         public Transform GetChild(int index) { return _children[index]; }
-        public int GetSiblingIndex() { return _parent == null ? 0 : _parent._children.IndexOf(this); }
         public IEnumerator GetEnumerator() { return _children.ToList().GetEnumerator(); }
 
         public void SetParent(Transform parent) { SetParent(parent, true); }
@@ -267,13 +266,6 @@ namespace UnityEngine
             EngineHost.coroutines.Add(c);
             c.Step();
             return c;
-        }
-
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in EngineHost.coroutines) if (c.owner == this && c.routine == routine) c.done = true;
         }
 
         public void StopAllCoroutines()

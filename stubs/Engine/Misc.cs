@@ -63,7 +63,6 @@ namespace UnityEngine
     {
         public Vector3 eulerAngles;
 
-        public static Quaternion identity { get { return default(Quaternion); } }
         public static Quaternion Euler(float x, float y, float z) { return new Quaternion { eulerAngles = new Vector3(x, y, z) }; }
         public static Quaternion Euler(Vector3 euler) { return new Quaternion { eulerAngles = euler }; }
     }
@@ -77,7 +76,6 @@ namespace UnityEngine
         public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
         public static Color white { get { return new Color(1, 1, 1, 1); } }
-        public static Color black { get { return new Color(0, 0, 0, 1); } }
         public static Color clear { get { return new Color(0, 0, 0, 0); } }
 
         public static Color operator +(Color x, Color y) { return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a); }
@@ -104,7 +102,6 @@ namespace UnityEngine
         public Vector2 min { get { return new Vector2(x, y); } }
         public Vector2 max { get { return new Vector2(x + width, y + height); } }
         public Vector2 size { get { return new Vector2(width, height); } }
-        public Vector2 center { get { return new Vector2(x + width / 2, y + height / 2); } }
     }
 
     public static class Mathf
@@ -117,7 +114,6 @@ namespace UnityEngine
         public static float Abs(float v) { return Math.Abs(v); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-        public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
         public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
@@ -128,9 +124,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get { return deltaTime; } }
         public static float time { get { return (float)EngineHost.now; } }
-        public static int frameCount { get { return EngineHost.frame; } }
     }
 
     public static class SleepTimeout

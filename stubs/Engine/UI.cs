@@ -62,7 +62,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { _calls.Add(call); }
         public void RemoveListener(UnityAction call) { _calls.Remove(call); }
-        public void RemoveAllListeners() { _calls.Clear(); }
 
         public void Invoke()
         {
@@ -138,7 +137,6 @@ namespace UnityEngine.UI
 
     public class LayoutElement : MonoBehaviour
     {
-        public float preferredWidth { get; set; } = -1;
         public float preferredHeight { get; set; } = -1;
     }
 }
