@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GooglePlayGames;
 using Xunit;
-using com.evnetec.infra.persistence;
 using com.evnetec.smartturns.Assets.Scripts.UI.Component;
 using com.evnetec.smartturns.level;
 using com.evnetec.smartturns.mode;
@@ -17,14 +16,6 @@ namespace Tests
     /// </summary>
     public class ChallengeRulesTests
     {
-        private static void Seed<T>( string name, T data ) where T : new()
-        {
-            var file = new FilePersistence<T>();
-            file.Load( name );
-            file.Data = data;
-            file.Save();
-        }
-
         [Fact]
         public void ObjectiveSetupCapsMovesAndBackMovesStopAtTheBudget()
         {
@@ -123,7 +114,7 @@ namespace Tests
         public void ResumeWithoutSavedLevelDataRegeneratesTheLevelAtItsStart()
         {
             var play = Play.Build();
-            Seed( "mode.challenge.autosave", new ChallengeAutoSaveData { Valid = true, LevelID = 3, Lives = 2, MovesLeft = 1, PlayerGrid = 5 } );
+            Play.Seed( "mode.challenge.autosave", new ChallengeAutoSaveData { Valid = true, LevelID = 3, Lives = 2, MovesLeft = 1, PlayerGrid = 5 } );
             play.RunToMenu();
             play.Game.Config.UnlockChallenge();
             play.Press( "Challenge" );
@@ -142,8 +133,8 @@ namespace Tests
         public void GameOverAtTheHighScoreIsNoRecordAndDoublesItselfWithAdsRemoved()
         {
             var play = Play.Build();
-            Seed( "mode.challenge.autosave", new ChallengeAutoSaveData { Valid = true, LevelID = 2, Lives = 1 } );
-            Seed( "progress", 2 );
+            Play.Seed( "mode.challenge.autosave", new ChallengeAutoSaveData { Valid = true, LevelID = 2, Lives = 1 } );
+            Play.Seed( "progress", 2 );
             play.RunToMenu();
             play.Game.Config.UnlockChallenge();
             play.Game.Config.RemoveAds();
@@ -172,7 +163,7 @@ namespace Tests
         public void StartOverBeginsAFreshRunWhoseFirstUndoStaysFreeAfterResuming()
         {
             var play = Play.Build();
-            Seed( "mode.challenge.autosave", new ChallengeAutoSaveData { Valid = true, LevelID = 6, Lives = 1, GameBackCount = 3 } );
+            Play.Seed( "mode.challenge.autosave", new ChallengeAutoSaveData { Valid = true, LevelID = 6, Lives = 1, GameBackCount = 3 } );
             play.RunToMenu();
             play.Game.Config.UnlockChallenge();
             play.Press( "Challenge" );

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using com.evnetec.infra.persistence;
 using com.evnetec.smartturns.level.board;
 using com.evnetec.smartturns.mode;
 using com.evnetec.smartturns.ui.component;
@@ -22,12 +21,9 @@ namespace Tests
         public static Play Seeded( int[] stars, int lives = 3, double minutesAgo = 0 )
         {
             var play = Play.Build();
-            var seed = new FilePersistence<ClassicMode.ClassicModePlayerData>();
-            seed.Load( "mode.classic.progress" );
-            foreach( var star in stars ) seed.Data.Levels.Add( star );
-            seed.Data.Lives = lives;
-            seed.Data.LastTimeEarnedLife = DateTime.UtcNow.AddMinutes( -minutesAgo );
-            seed.Save();
+            var progress = new ClassicMode.ClassicModePlayerData { Lives = lives, LastTimeEarnedLife = DateTime.UtcNow.AddMinutes( -minutesAgo ) };
+            foreach( var star in stars ) progress.Levels.Add( star );
+            Play.Seed( "mode.classic.progress", progress );
             return play.RunToMenu();
         }
 

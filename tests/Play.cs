@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Host;
+using com.evnetec.infra.persistence;
 using com.evnetec.smartturns.core;
 using UnityEngine;
 
@@ -56,6 +57,17 @@ namespace Tests
         {
             Driver = new Driver( SceneBuilder.Build( DataPath, null ) );
             return RunToMenu();
+        }
+
+        /// <summary>
+        /// Writes a player data file as the game saves it, under the data folder of the last build.
+        /// </summary>
+        public static void Seed<T>( string name, T data ) where T : new()
+        {
+            var file = new FilePersistence<T>();
+            file.Load( name );
+            file.Data = data;
+            file.Save();
         }
 
         public void Press( string name )

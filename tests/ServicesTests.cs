@@ -88,12 +88,7 @@ namespace Tests
         {
             var play = Play.ToMenu();
             play.Game.Config.UnlockChallenge();
-            var save = new FilePersistence<ChallengeAutoSaveData>();
-            save.Load( "mode.challenge.autosave" );
-            save.Data.Valid = true;
-            save.Data.LevelID = 1;
-            save.Data.Lives = 1;
-            save.Save();
+            Play.Seed( "mode.challenge.autosave", new ChallengeAutoSaveData { Valid = true, LevelID = 1, Lives = 1 } );
             return play.Restart();
         }
 
