@@ -71,8 +71,16 @@ namespace Tests
             play.Press( "X" );
             Assert.Equal( "Theme1", Analytics.Events.Last( e => e.Name == "ThemeSelected" ).Data[ "theme_id" ] );
 
+            play.Press( "Store" );
+            Assert.Equal( theme[ "Background" ], play.Driver.Popups()[ 0 ].GetComponent<Image>().color );
+            play.Press( "X" );
+
             play.Restart();
             Assert.Equal( 1, play.Game.Config.ThemeID );
+            Assert.Equal( theme[ "Background" ], play.Game.Background.GetComponent<Image>().color );
+            play.Press( "Store" );
+            Assert.Equal( theme[ "Button" ], Find<Button>( "Watch video" ).image.color );
+            play.Press( "X" );
             play.Press( "Classic" );
             play.Press( "Level1" );
             var colors = UnityEngine.Object.FindObjectsOfType<Block>().Select( b => b.Image.color ).Distinct().ToList();

@@ -6,8 +6,11 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using com.evnetec.infra.core;
+using com.evnetec.infra.singleton;
 using com.evnetec.smartturns.level.board;
+using com.evnetec.smartturns.market;
 using com.evnetec.smartturns.ui.component;
+using com.valmeto;
 
 namespace Host
 {
@@ -162,6 +165,19 @@ namespace Host
                         screen.Append( "  [" ).Append( Label( button ) ).Append( button.interactable ? "]" : "] (disabled)" ).AppendLine();
             }
 
+            var theme = Singleton<UIColorThemeManager>.Instance.Theme;
+            if( theme )
+            {
+                var drawn = UnityEngine.Object.FindObjectsOfType<Graphic>();
+                var colours = new List<string>();
+                foreach( var element in theme.Elements )
+                {
+                    var graphic = Array.Find( drawn, g => ThemeTag( g ) == element.Tag && Opacity( g ) >= 0.5f );
+                    if( graphic != null ) colours.Add( element.Tag + " " + Hex( graphic.color ) );
+                }
+                if( colours.Count > 0 ) screen.AppendLine( "colours: " + string.Join( ", ", colours ) );
+            }
+
             foreach( var label in EngineHost.GuiLabels ) screen.AppendLine( "gui label: " + label );
             if( EngineHost.GuiButtons.Count > 0 ) screen.AppendLine( "gui buttons: " + string.Join( ", ", EngineHost.GuiButtons ) );
             foreach( var url in EngineHost.OpenedUrls ) screen.AppendLine( "opened: " + url );
@@ -169,6 +185,37 @@ namespace Host
             if( EngineHost.QuitRequested ) screen.AppendLine( "quit requested" );
             if( Scene.ServerTime.Ready ) screen.AppendLine( "server time: " + ( Scene.ServerTime.Success ? Scene.ServerTime.LastTime.ToString( "yyyy-MM-dd HH:mm:ss" ) : "failed" ) );
             return screen.ToString();
+        }
+
+        /// <summary>
+        /// A block draws the colour of its side; other graphics that of their tag.
+        /// </summary>
+        private static string ThemeTag( Graphic graphic )
+        {
+            var block = graphic.GetComponent<Block>();
+            if( block == null ) return graphic.tag;
+            return block.Side ? ColorTheme.Colors.Block : ColorTheme.Colors.BlockTwo;
+        }
+
+        /// <summary>
+        /// The opacity a graphic is drawn at: its alpha times that of its canvas groups, 0 when inactive.
+        /// </summary>
+        private static float Opacity( Graphic graphic )
+        {
+            if( !graphic.gameObject.activeInHierarchy ) return 0f;
+            var alpha = graphic.color.a;
+            for( var t = graphic.transform; t != null; t = t.parent )
+            {
+                var group = t.GetComponent<CanvasGroup>();
+                if( group != null ) alpha *= group.alpha;
+            }
+            return alpha;
+        }
+
+        private static string Hex( Color color )
+        {
+            return "#" + ( (int)Math.Round( color.r * 255 ) ).ToString( "X2" ) + ( (int)Math.Round( color.g * 255 ) ).ToString( "X2" )
+                 + ( (int)Math.Round( color.b * 255 ) ).ToString( "X2" );
         }
 
         private static string Label( Button button )

@@ -219,6 +219,12 @@ namespace UnityEngine
             cache[(path, typeof(T))] = result;
             return (T)result;
         }
+
+        /// <summary>Every live component of type T, active or not, the prefabs' included.</summary>
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object
+        {
+            return EngineHost.components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
+        }
     }
 
     public sealed class AudioClip : Object

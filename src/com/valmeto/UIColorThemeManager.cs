@@ -4,7 +4,8 @@ using UnityEngine.UI;
 namespace com.valmeto
 {
     /// <summary>
-    /// Holds the current theme; setting it colours every graphic whose tag the theme holds.
+    /// Holds the current theme; setting it colours every graphic whose tag the theme holds, inactive ones and
+    /// the prefabs of popups opened later included.
     /// </summary>
     public class UIColorThemeManager
     {
@@ -16,7 +17,7 @@ namespace com.valmeto
             set
             {
                 _theme = value;
-                foreach( var graphic in Object.FindObjectsOfType<Graphic>() )
+                foreach( var graphic in Resources.FindObjectsOfTypeAll<Graphic>() )
                     ThemeUtil.ApplyColor( graphic, _theme );
             }
         }
