@@ -175,12 +175,14 @@ namespace Tests
             Win( play );
             play.Press( "Next" );
             play.Press( "Next" );
+            play.Driver.Wait( 1.5f );
 
             TapMove( play, 0 );
             play.Press( "Pause" );
             play.Press( "Exit" );
             play.Press( "Challenge" );
             play.Press( "Continue" );
+            play.Driver.Wait( 1.5f );
             play.Press( "Undo" );
             Assert.Contains( "Price: Free", play.Screen );
         }

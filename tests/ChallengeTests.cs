@@ -74,6 +74,7 @@ namespace Tests
                 if( level == 0 ) play.Press( "Next" );
             }
             Assert.Equal( 3, Mode( play ).PlayerHealth.Lives );
+            play.Driver.Wait( 1.5f );
             play.Press( "Pause" );
             var lives = UnityEngine.Object.FindObjectsOfType<PausePopup>()[ 0 ].LivesView.GetComponentsInChildren<Animator>();
             Assert.Equal( 3, lives.Count( icon => icon.GetBool( "filled" ) ) );
@@ -109,6 +110,7 @@ namespace Tests
             Assert.Equal( 5, play.Game.Wallet.Value );
             Assert.Contains( new System.Collections.Generic.KeyValuePair<string, long>( "LEADERBOARD_ID_PLACEHOLDER", 5 ), PlayGamesPlatform.StandIn.Scores );
             Assert.Equal( 1f, UnityEngine.Object.FindObjectsOfType<NewRecordBadge>()[ 0 ].CanvasGroup.alpha );
+            play.Press( "Next" );
             play.Press( "Double coins" );
             play.Driver.Wait( 3f );
             Assert.Equal( 10, play.Game.Wallet.Value );
@@ -129,6 +131,7 @@ namespace Tests
             play.Press( "Next" );
             Assert.Contains( "Made a wrong move?", play.Screen );
             play.Press( "Next" );
+            play.Driver.Wait( 1.5f );
             Assert.Contains( "[Undo] (disabled)", play.Screen );
 
             var start = Grid( play );

@@ -153,7 +153,7 @@ namespace Tests
             play = ClassicTests.Seeded( ClassicTests.Stars( 30, 2 ) );
             play.Press( "Classic" );
             Assert.Equal( 24, ( (ClassicMode)play.Game.Mode ).LevelProgression.Length );
-            Assert.Contains( "[Level4: 24]\n", play.Screen.Replace( "\r", "" ) );
+            Assert.Contains( "[Level4: 24 Star1 Star2]\n", play.Screen.Replace( "\r", "" ) );
             Assert.DoesNotContain( "Level5", play.Screen );
         }
     }

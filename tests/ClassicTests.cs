@@ -212,6 +212,7 @@ namespace Tests
             var play = Seeded( new[] { 3 } );
             play.Press( "Classic" );
             play.Press( "Level2" );
+            play.Driver.Wait( 1.5f );
             play.Press( "Pause" );
             play.Press( "Exit" );
             Assert.True( play.Driver.WaitFor( "menu", 2f ) );
@@ -219,6 +220,7 @@ namespace Tests
 
             play.Press( "Classic" );
             play.Press( "Level2" );
+            play.Driver.Wait( 1.5f );
             play.Driver.Tap( 0, 0 );
             play.Press( "Pause" );
             play.Press( "Exit" );
@@ -266,8 +268,7 @@ namespace Tests
             System.Threading.Thread.Sleep( 1000 );
             play.Driver.Wait( 2.5f );
             Assert.Equal( 3, Lives( play ) );
-            Assert.Contains( "Countdown: 00:00", play.Screen );
-            Assert.Equal( 0f, Object.FindObjectOfType<AutoHealthRechargerView>().Label.color.a );
+            Assert.DoesNotContain( "Countdown", play.Screen );
         }
 
         [Fact]
@@ -284,6 +285,7 @@ namespace Tests
 
             play.Press( "Classic" );
             play.Press( "Level2" );
+            play.Driver.Wait( 1.5f );
             var input = play.Game.Level.Input;
             input.SimulateTouch( 0, 0 );
             play.Driver.Back();

@@ -67,7 +67,7 @@ namespace Tests
             play.Press( "Classic" );
             play.Press( "Level1" );
             play.Press( "Next" );
-            play.Press( "Pause" );
+            play.Driver.Back();
             play.Press( "Exit" );
             Assert.DoesNotContain( "BubblePopup", play.Screen );
             Assert.Equal( 0u, Done( play ) );
@@ -117,6 +117,7 @@ namespace Tests
             play.Press( "Challenge" );
             play.Press( "Continue" );
             play.Press( "Next" );
+            play.Driver.Wait( 1.5f );
             play.Driver.Tap( 0, 0 );
             play.Press( "Undo" );
             play.Press( "Use coins" );
@@ -130,7 +131,7 @@ namespace Tests
             Assert.True( Achievements.RegretNothingLost );
 
             Achievements.PerfectoLost = true;
-            play.Press( "Pause" );
+            play.Driver.Back();
             play.Press( "Exit" );
             play.Press( "Challenge" );
             play.Press( "Start over" );
@@ -206,7 +207,7 @@ namespace Tests
             var play = Play.ToMenu();
             play.Press( "Classic" );
             play.Press( "Level1" );
-            play.Press( "Pause" );
+            play.Driver.Back();
             play.Press( "Exit" );
             play.Driver.Wait( 61f );
             Assert.Equal( "menu", Flipflop.Music.Source.clip.name );

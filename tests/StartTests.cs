@@ -20,7 +20,7 @@ namespace Tests
             var play = Play.ToMenu();
 
             Assert.Contains( "[Classic]", play.Screen );
-            Assert.Contains( "[Challenge]", play.Screen );
+            Assert.Contains( "[Challenge: Locked]", play.Screen );
             var game = play.Game;
             Assert.True( game.Initialized );
             Assert.Equal( 0, game.Config.ThemeID );

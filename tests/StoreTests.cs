@@ -57,7 +57,7 @@ namespace Tests
             Assert.Equal( 0, wallet.Value );
             play.Press( "Buy4" );
             Assert.Equal( 0, wallet.Value );
-            Assert.Contains( "[Buy4: Buy]", play.Screen );
+            Assert.Contains( "[Buy4: Buy §30]", play.Screen );
             Assert.Equal( 0f, IconAlpha( play ) );
 
             play.Press( "Select2" );

@@ -1,8 +1,12 @@
 // The host's part: runs frames and acts as the screen and the touch, from commands.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
+using GoogleMobileAds.Api;
+using GooglePlayGames;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using com.evnetec.infra.core;
@@ -24,6 +28,11 @@ namespace Host
 
         public readonly HostScene Scene;
 
+        /// <summary>
+        /// How many sounds, ads and services' screens there were when the last command began.
+        /// </summary>
+        private int _sounds, _ads, _uis;
+
         public Driver( HostScene scene )
         {
             Scene = scene;
@@ -35,6 +44,12 @@ namespace Host
         }
 
         public void Wait( float seconds )
+        {
+            Mark();
+            Run( seconds );
+        }
+
+        private static void Run( float seconds )
         {
             var frames = (int)Math.Round( seconds * FrameRate );
             for( var i = 0; i < frames; i++ )
@@ -57,6 +72,7 @@ namespace Host
         /// </summary>
         public bool Tap( int row, int col )
         {
+            Mark();
             if( !Scene.Level.IsPlaying ) return false;
             var input = Scene.Input;
             var scale = input.transform.localScale;
@@ -65,37 +81,44 @@ namespace Host
             var local = new Vector2( ( ( col + 0.5f ) / cols - 0.5f ) * 100f, -( ( row + 0.5f ) / rows - 0.5f ) * 100f );
             var world = input.transform.position;
             input.Touch( new PointerEventData( null ) { position = new Vector2( world.x + local.x * cols, world.y + local.y * rows ) } );
-            Wait( StepSeconds );
+            Run( StepSeconds );
             return true;
         }
 
+        private void Mark()
+        {
+            _sounds = AudioSource.Log.Count;
+            _ads    = Advertisement.Shown.Count;
+            _uis    = PlayGamesPlatform.StandIn.OpenedUis.Count;
+        }
+
         /// <summary>
-        /// Clicks the active, interactable button of that name or label, newest popup first, else
-        /// the GUI button with that text; false when there is none.
+        /// Clicks the active, interactable button of that name or label in the newest popup (with
+        /// none open, in the scene), else the GUI button with that text; false when there is none.
         /// </summary>
         public bool Press( string name )
         {
+            Mark();
             var button = FindButton( name );
             if( button != null ) button.onClick.Invoke();
             else if( EngineHost.GuiButtons.Contains( name ) ) EngineHost.PressGuiButton( name );
             else return false;
 
-            Wait( StepSeconds );
+            Run( StepSeconds );
             return true;
         }
 
         public void Back()
         {
+            Mark();
             EngineHost.PressKey( KeyCode.Escape );
-            Wait( StepSeconds );
+            Run( StepSeconds );
         }
 
         private Button FindButton( string name )
         {
-            var candidates = new List<Button>();
-            foreach( var popup in Popups() )
-                candidates.AddRange( popup.GetComponentsInChildren<Button>() );
-            candidates.AddRange( UnityEngine.Object.FindObjectsOfType<Button>() );
+            var popups     = Popups();
+            var candidates = popups.Count > 0 ? popups[ 0 ].GetComponentsInChildren<Button>() : UnityEngine.Object.FindObjectsOfType<Button>();
 
             foreach( var button in candidates )
             {
@@ -125,12 +148,7 @@ namespace Host
             foreach( var popup in Popups() )
             {
                 screen.Append( "popup " ).Append( popup.name.Replace( "(Clone)", "" ) ).AppendLine( ":" );
-                foreach( var text in popup.GetComponentsInChildren<Text>() )
-                    if( text.gameObject.activeInHierarchy && !string.IsNullOrEmpty( text.text ) && text.GetComponentInParent<Button>() == null )
-                        screen.Append( "  " ).Append( text.name ).Append( ": " ).AppendLine( text.text.Replace( "\n", " " ) );
-                foreach( var button in popup.GetComponentsInChildren<Button>() )
-                    if( button.gameObject.activeInHierarchy )
-                        screen.Append( "  [" ).Append( Label( button ) ).Append( button.interactable ? "]" : "] (disabled)" ).AppendLine();
+                Contents( screen, popup, false );
                 foreach( var icons in popup.GetComponentsInChildren<AnimatedIconsPanel>() )
                 {
                     screen.Append( "  " ).Append( icons.name ).Append( ": " );
@@ -157,12 +175,7 @@ namespace Host
                         screen.Append( player[ r * player.Cols + c ] == 1 ? '#' : '.' );
                     screen.AppendLine();
                 }
-                foreach( var text in level.GetComponentsInChildren<Text>() )
-                    if( text.gameObject.activeInHierarchy && text.GetComponentInParent<Button>() == null )
-                        screen.Append( "  " ).Append( text.transform.parent.name ).Append( "." ).Append( text.name ).Append( ": " ).AppendLine( text.text );
-                foreach( var button in level.GetComponentsInChildren<Button>() )
-                    if( button.gameObject.activeInHierarchy )
-                        screen.Append( "  [" ).Append( Label( button ) ).Append( button.interactable ? "]" : "] (disabled)" ).AppendLine();
+                Contents( screen, level.transform, true );
             }
 
             var theme = Singleton<UIColorThemeManager>.Instance.Theme;
@@ -183,6 +196,13 @@ namespace Host
             foreach( var url in EngineHost.OpenedUrls ) screen.AppendLine( "opened: " + url );
             foreach( var call in EngineHost.AndroidCalls ) screen.AppendLine( "android: " + call );
             if( EngineHost.QuitRequested ) screen.AppendLine( "quit requested" );
+            var music = Scene.MusicSource;
+            if( music.isPlaying ) screen.AppendLine( "music: " + music.clip.name + ( music.mute ? " (muted)" : "" ) );
+            var sounds = AudioSource.Log.Skip( _sounds ).Where( e => e.StartsWith( "oneshot " ) ).Select( e => e.Substring( 8 ) ).ToList();
+            if( sounds.Count > 0 ) screen.AppendLine( "sounds: " + string.Join( ", ", sounds ) );
+            if( Advertisement.Shown.Count > _ads ) screen.AppendLine( "ads shown: " + string.Join( ", ", Advertisement.Shown.Skip( _ads ) ) );
+            if( BannerView.Live.Any( b => b.Loaded ) ) screen.AppendLine( "banner: up" );
+            if( PlayGamesPlatform.StandIn.OpenedUis.Count > _uis ) screen.AppendLine( "services opened: " + string.Join( ", ", PlayGamesPlatform.StandIn.OpenedUis.Skip( _uis ) ) );
             if( Scene.ServerTime.Ready ) screen.AppendLine( "server time: " + ( Scene.ServerTime.Success ? Scene.ServerTime.LastTime.ToString( "yyyy-MM-dd HH:mm:ss" ) : "failed" ) );
             return screen.ToString();
         }
@@ -218,10 +238,51 @@ namespace Host
                  + ( (int)Math.Round( color.b * 255 ) ).ToString( "X2" );
         }
 
+        /// <summary>
+        /// The shown texts and named images under the root, each within its button, then the
+        /// buttons; the root's own image is left out.
+        /// </summary>
+        private static void Contents( StringBuilder screen, Transform root, bool parentName )
+        {
+            foreach( var text in root.GetComponentsInChildren<Text>() )
+                if( text.GetComponentInParent<Button>() == null && Shown( text ) != null )
+                    screen.Append( "  " ).Append( parentName ? text.transform.parent.name + "." : "" ).Append( text.name ).Append( ": " ).AppendLine( Shown( text ) );
+            var images = new List<Image>();
+            foreach( var image in root.GetComponentsInChildren<Image>() )
+                if( image.transform != root && image.GetComponentInParent<Button>() == null && Shown( image ) != null ) images.Add( image );
+            foreach( var group in images.GroupBy( image => image.transform.parent ) )
+                screen.Append( "  " ).Append( group.Key.name ).Append( ": " ).AppendLine( string.Join( " ", group.Select( image => image.name ) ) );
+            foreach( var button in root.GetComponentsInChildren<Button>() )
+                if( button.gameObject.activeInHierarchy )
+                    screen.Append( "  [" ).Append( Label( button ) ).Append( button.interactable ? "]" : "] (disabled)" ).AppendLine();
+        }
+
+        /// <summary>
+        /// The button's name, then the texts and named images shown inside it other than its own
+        /// image and a label equal to its name.
+        /// </summary>
         private static string Label( Button button )
         {
-            var label = button.GetComponentInChildren<Text>();
-            return label == null || label.text == button.name ? button.name : button.name + ": " + label.text;
+            var parts = new List<string>();
+            foreach( var graphic in button.GetComponentsInChildren<Graphic>() )
+            {
+                var shown = graphic.gameObject == button.gameObject ? null : Shown( graphic );
+                if( shown != null && shown != button.name ) parts.Add( shown );
+            }
+            return parts.Count == 0 ? button.name : button.name + ": " + string.Join( " ", parts );
+        }
+
+        /// <summary>
+        /// What a player sees of the graphic, drawn at an opacity of 0.5 or more: a text's text, an
+        /// image's name; null for a hidden or dimmed one, an empty text, an icon copied at run time
+        /// or a block (the grids are drawn above).
+        /// </summary>
+        private static string Shown( Graphic graphic )
+        {
+            if( Opacity( graphic ) < 0.5f ) return null;
+            var text = graphic as Text;
+            if( text != null ) return string.IsNullOrEmpty( text.text ) ? null : text.text.Replace( "\n", " " );
+            return graphic.name.EndsWith( "(Clone)" ) || graphic.GetComponent<Block>() != null ? null : graphic.name;
         }
     }
 }

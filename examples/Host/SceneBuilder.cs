@@ -1,6 +1,7 @@
 // The host's part: builds in code the scene the engine would load (objects, prefabs, their fields
 // and persistent listeners, and the flow controller). No layout or art.
 using System;
+using System.Linq;
 using System.Reflection;
 using GoogleMobileAds.Api;
 using UnityEngine;
@@ -48,6 +49,7 @@ namespace Host
         public Transform  PopupRoot;
         public GridInput  Input;
         public ServerTime ServerTime;
+        public AudioSource MusicSource;
     }
 
     public static class SceneBuilder
@@ -113,7 +115,7 @@ namespace Host
             {
                 PopupRoot         = scene.PopupRoot,
                 ConfirmationPopup = BuildConfirmationPopup(),
-                MusicSource       = Add<AudioSource>( Obj( "MusicSource", gameObject.transform ) ),
+                MusicSource       = scene.MusicSource = Add<AudioSource>( Obj( "MusicSource", gameObject.transform ) ),
                 SoundSource       = Add<AudioSource>( Obj( "SoundSource", gameObject.transform ) ),
                 MusicClips        = Array.ConvertAll( Music, name => AudioClip.Create( name, 60f ) ),
                 SoundClips        = Array.ConvertAll( Sounds, name => AudioClip.Create( name, 0.5f ) )
@@ -243,7 +245,7 @@ namespace Host
             var classicPanel = Add<ClassicMovesLeftPanel>( Obj( "ClassicMoves", t ) );
             classicPanel.MovesLabel = Text( classicPanel.transform, "Moves" );
             classicPanel.TitleLabel = Text( classicPanel.transform, "Title" );
-            classicPanel.Stars = new[] { Obj( "Star1", classicPanel.transform ), Obj( "Star2", classicPanel.transform ), Obj( "Star3", classicPanel.transform ) };
+            classicPanel.Stars = new[] { "Star1", "Star2", "Star3" }.Select( name => Image( classicPanel.transform, name ).gameObject ).ToArray();
 
             Button( t, "Pause", "Pause", level, "Pause" );
 
@@ -346,13 +348,13 @@ namespace Host
             var challenge = Add<ChallengeButton>( Obj( "ChallengeMode", t ) );
             challenge.Mode       = GameModes.Challenge;
             challenge.Button     = Button( challenge.transform, "Challenge", "Challenge" );
-            challenge.LockedIcon = Obj( "Locked", challenge.transform );
+            challenge.LockedIcon = Image( challenge.Button.transform, "Locked" ).gameObject;
             challenge.PopupData  = new BubblePopupData { ArrowPosition = BubbleArrowPosition.Bottom, ShowBackground = true, BoxAnchor = new Rect( 0.5f, 0.5f, 0f, 0f ) };
             challenge.LoadConfirmationPopup = BuildContinuePopup();
 
             var themes = Obj( "ThemesButton", t );
-            Button( themes.transform, "Themes", "Themes", Opener( themes, BuildThemePopup() ), "OpenPopup" );
-            var available = Obj( "ThemeAvailable", themes.transform );
+            var themesButton = Button( themes.transform, "Themes", "Themes", Opener( themes, BuildThemePopup() ), "OpenPopup" );
+            var available = Image( themesButton.transform, "ThemeAvailable" ).gameObject;
             Add<CanvasGroup>( available );
             Add<ThemeAvailableIcon>( available );
 
@@ -411,7 +413,8 @@ namespace Host
                 var item = Add<LevelSelectionItem>( Obj( "Item" + ( i + 1 ), panelObject.transform ) );
                 item.Button = Button( item.transform, "Level" + ( i + 1 ), "" );
                 item.Label  = item.Button.GetComponentInChildren<Text>( true );
-                item.Stars  = new[] { Image( item.transform, "Star1" ), Image( item.transform, "Star2" ), Image( item.transform, "Star3" ) };
+                var t = item.Button.transform;
+                item.Stars  = new[] { Image( t, "Star1" ), Image( t, "Star2" ), Image( t, "Star3" ) };
                 items[ i ] = item;
             }
             var panel = Add<LevelListPanel>( panelObject );
