@@ -244,12 +244,15 @@ namespace Host
         /// </summary>
         private static void Contents( StringBuilder screen, Transform root, bool parentName )
         {
-            foreach( var text in root.GetComponentsInChildren<Text>() )
-                if( text.GetComponentInParent<Button>() == null && Shown( text ) != null )
-                    screen.Append( "  " ).Append( parentName ? text.transform.parent.name + "." : "" ).Append( text.name ).Append( ": " ).AppendLine( Shown( text ) );
-            var images = new List<Image>();
-            foreach( var image in root.GetComponentsInChildren<Image>() )
-                if( image.transform != root && image.GetComponentInParent<Button>() == null && Shown( image ) != null ) images.Add( image );
+            var images = new List<Graphic>();
+            foreach( var graphic in root.GetComponentsInChildren<Graphic>() )
+            {
+                var shown = graphic.transform == root || graphic.GetComponentInParent<Button>() != null ? null : Shown( graphic );
+                if( shown == null ) continue;
+                if( graphic is Text )
+                    screen.Append( "  " ).Append( parentName ? graphic.transform.parent.name + "." : "" ).Append( graphic.name ).Append( ": " ).AppendLine( shown );
+                else images.Add( graphic );
+            }
             foreach( var group in images.GroupBy( image => image.transform.parent ) )
                 screen.Append( "  " ).Append( group.Key.name ).Append( ": " ).AppendLine( string.Join( " ", group.Select( image => image.name ) ) );
             foreach( var button in root.GetComponentsInChildren<Button>() )
