@@ -171,6 +171,18 @@ namespace Tests
             play.Press( "Watch video" );
             play.Driver.Wait( 1f );
             Assert.Equal( start, Grid( play ) );
+
+            // A second undo asked before the first flips back finds the history empty.
+            TapMove( play, 0 );
+            play.Press( "Undo" );
+            play.Press( "Watch video" );
+            play.Press( "Undo" );
+            play.Driver.Wait( 1f );
+            Assert.Equal( start, Grid( play ) );
+            play.Press( "Watch video" );
+            play.Driver.Wait( 1.5f );
+            TapMove( play, 0 );
+            Assert.NotEqual( start, Grid( play ) );
             Assert.Empty( EngineHost.Exceptions );
         }
     }

@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using com.evnetec.infra.core;
+using com.evnetec.infra.ui.bubble;
 using com.evnetec.smartturns.level.board;
 using com.evnetec.smartturns.mode;
 using com.evnetec.smartturns.ui.component;
@@ -60,6 +62,8 @@ namespace Tests
             Assert.True( ChallengeLock().activeSelf );
             play.Press( "Challenge" );
             Assert.Contains( "Text: Win level 20 of Classic to unlock Challenge", play.Screen );
+            var bubble = (RectTransform)Flipflop.Popup.ActivePopup.GetComponentInChildren<Bubble>().transform;
+            Assert.Equal( new Vector2( 0.5f, 0.5f ), bubble.anchorMax );
             Assert.Equal( "menu", play.State );
             play.Press( "Next" );
 

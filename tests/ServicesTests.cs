@@ -270,7 +270,9 @@ namespace Tests
 
             play.Press( "Rate" );
             play.Press( "Link" );
-            Assert.Equal( new[] { "market://details?id=com.example.puzzle", "https://example.com/more-games" }, EngineHost.OpenedUrls );
+            EngineHost.Platform = RuntimePlatform.IPhonePlayer;
+            play.Press( "Rate" );
+            Assert.Equal( new[] { "market://details?id=com.example.puzzle", "https://example.com/more-games", "itms-apps://itunes.apple.com/app/id123456789" }, EngineHost.OpenedUrls );
 
             play.Driver.Back();
             Assert.Contains( Localization.Get( "leave_confirmation" ), play.Screen );
@@ -298,7 +300,7 @@ namespace Tests
                     {
                         var context = listener.GetContext();
                         var path = context.Request.Url.AbsolutePath;
-                        var body = Encoding.ASCII.GetBytes( path == "/ok" ? "2024:05:06:07:08:09" : path == "/count" ? "1:2:3" : path == "/text" ? "2024:a:6:7:8:9" : "" );
+                        var body = Encoding.ASCII.GetBytes( path == "/ok" ? "2024:05:06:07:08:09" : path == "/count" ? "1:2:3" : path == "/text" ? "2024:a:6:7:8:9" : path == "/range" ? "2024:0:6:7:8:9" : "" );
                         context.Response.OutputStream.Write( body, 0, body.Length );
                         context.Response.Close();
                     }
@@ -332,7 +334,7 @@ namespace Tests
                 Assert.Equal( new DateTime( 2024, 5, 6, 7, 8, 9 ), time.LastTime );
                 Assert.Contains( "server time: 2024-05-06 07:08:09", play.Screen );
 
-                foreach( var path in new[] { "empty", "count", "text" } )
+                foreach( var path in new[] { "range", "empty", "count", "text" } )
                 {
                     bool? success = null;
                     time.Address = address + path;

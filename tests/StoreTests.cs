@@ -156,6 +156,12 @@ namespace Tests
             play.Press( "Remove Ads" );
             Assert.Single( EngineHost.OpenedUrls );
             Assert.Empty( Billing.Requested );
+            new BannerController().Destroy();
+
+            UnityEngine.Object.FindObjectOfType<RemoveAdsButton>().Available = true;
+            play.Press( "Remove Ads" );
+            Assert.Single( EngineHost.OpenedUrls );
+            Assert.Single( Billing.Requested );
             Assert.Empty( EngineHost.Exceptions );
         }
 

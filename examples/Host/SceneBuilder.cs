@@ -367,7 +367,7 @@ namespace Host
             var share = Button( t, "Share", "Share" );
             Fields( Add<ShareButton>( share.gameObject ), "TitleKey", "share_title", "SubjectKey", "share_subject", "ContentKey", "share_text" );
             var rate = Button( t, "Rate", "Rate" );
-            Fields( Add<RateButton>( rate.gameObject ), "AndroidAppID", "com.example.puzzle" );
+            Fields( Add<RateButton>( rate.gameObject ), "AndroidAppID", "com.example.puzzle", "IOSAppID", "123456789" );
             var link = Obj( "LinkButton", t );
             Button( link.transform, "Link", "Link", Fields( Add<GotoURLButton>( link ), "URL", "https://example.com/more-games" ), "Navigate" );
             var help = Obj( "HelpButton", t );

@@ -32,6 +32,8 @@ namespace UnityEngine
         public static readonly List<string> AndroidCalls = new List<string>();
         public static readonly List<string> LoadedScenes = new List<string>();
         public static string ActiveSceneName { get; set; } = "";
+        /// <summary>What Application.platform answers; Android unless the host or a test says otherwise.</summary>
+        public static RuntimePlatform Platform { get; set; } = RuntimePlatform.Android;
         /// <summary>Exceptions thrown by scripts called from the engine (logged, and the loop goes on).</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
         public static string PersistentDataPath { get; set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "engine-standin");
@@ -62,7 +64,7 @@ namespace UnityEngine
             keysDown.Clear(); pendingKeys.Clear(); guiPress = pendingGuiPress = null;
             GuiLabels = new List<string>(); GuiButtons = new List<string>();
             now = 0; frame = 0; Time.deltaTime = 0;
-            OpenedUrls.Clear(); QuitRequested = false; AndroidCalls.Clear(); LoadedScenes.Clear(); ActiveSceneName = "";
+            OpenedUrls.Clear(); QuitRequested = false; AndroidCalls.Clear(); LoadedScenes.Clear(); ActiveSceneName = ""; Platform = RuntimePlatform.Android;
             Exceptions.Clear(); AudioSource.Log.Clear(); Resources.cache.Clear();
             Screen.sleepTimeout = SleepTimeout.SystemSetting;
             Social.ResetStandIn();

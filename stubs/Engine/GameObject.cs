@@ -268,6 +268,8 @@ namespace UnityEngine
             return c;
         }
 
+        public void StopCoroutine(Coroutine routine) { routine.done = true; }
+
         public void StopAllCoroutines()
         {
             foreach (var c in EngineHost.coroutines) if (c.owner == this) c.done = true;

@@ -140,8 +140,12 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 
+    public enum RuntimePlatform { Android, IPhonePlayer }
+
     public static class Application
     {
+        /// <summary>Set by the host (EngineHost.Platform).</summary>
+        public static RuntimePlatform platform { get { return EngineHost.Platform; } }
         /// <summary>Recorded for the host (EngineHost.QuitRequested).</summary>
         public static void Quit() { EngineHost.QuitRequested = true; }
         /// <summary>Recorded for the host (EngineHost.OpenedUrls).</summary>

@@ -16,6 +16,10 @@ namespace com.evnetec.infra.component {
     }
 
     private void Rate() {
+      if (Application.platform == RuntimePlatform.IPhonePlayer) {
+        Application.OpenURL("itms-apps://itunes.apple.com/app/id" + this.IOSAppID);
+        return;
+      }
       Application.OpenURL("market://details?id=" + this.AndroidAppID);
     }
   }

@@ -11,7 +11,7 @@ namespace com.evnetec.infra.util
         /// </summary>
         public static string CalculateMD5Hash( string input )
         {
-            System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create();
+            using System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create();
             byte[] inputBytes = System.Text.Encoding.ASCII.GetBytes( input );
             byte[] hash = md5.ComputeHash( inputBytes );
 

@@ -39,7 +39,7 @@ namespace com.evnetec.infra.util
                 yield break;
             }
 
-            WWW www = new WWW( Address );
+            using WWW www = new WWW( Address );
             yield return www;
 
 
@@ -67,9 +67,16 @@ namespace com.evnetec.infra.util
                 yield break;
             }
 
-            // Integers that parse but are out of range throw here. Busy then stays true, so later
-            // checks do nothing.
-            time = new DateTime( intData[ 0 ], intData[ 1 ], intData[ 2 ], intData[ 3 ], intData[ 4 ], intData[ 5 ] );
+            // Integers that parse but are out of range for a date fail like any other bad reply.
+            try
+            {
+                time = new DateTime( intData[ 0 ], intData[ 1 ], intData[ 2 ], intData[ 3 ], intData[ 4 ], intData[ 5 ] );
+            }
+            catch( ArgumentOutOfRangeException )
+            {
+                Finish( onTimeRetrieved, time, false );
+                yield break;
+            }
             Finish( onTimeRetrieved, time, true );
         }
 

@@ -23,11 +23,12 @@ namespace com.evnetec.smartturns.ads
         }
 
         /// <summary>
-        /// Calling this with ads removed dereferences the null _banner.
+        /// With ads removed there is no view to destroy.
         /// </summary>
         public void Destroy()
         {
-            _banner.Destroy();
+            if (_banner != null)
+                _banner.Destroy();
         }
     }
 }

@@ -56,6 +56,7 @@ namespace com.evnetec.smartturns.core
                 return;
 
             _music.Source.loop = false;
+            StopAllCoroutines();
             StartCoroutine(SetStage(_stageIndex + 1));
         }
 
@@ -71,6 +72,7 @@ namespace com.evnetec.smartturns.core
                 return;
             
             _music.Source.loop = false;
+            StopAllCoroutines();
             StartCoroutine(SetStage(stage));
         }
 

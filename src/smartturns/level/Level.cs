@@ -297,8 +297,8 @@ namespace com.evnetec.smartturns.level
             if (modeHistory == null)
                 return;
 
-            // Input stays locked through the delay and the undo; if history is empty it is not
-            // unlocked here.
+            // Input stays locked through the delay and the undo; with an empty history it is
+            // unlocked after the delay.
             Input.Locked = true;
             
             StartCoroutine(DoHistoryBack(modeHistory));
@@ -310,7 +310,11 @@ namespace com.evnetec.smartturns.level
             
             var move = mode.HistoryBack();
             
-            if (move < 0) yield break;
+            if (move < 0)
+            {
+                Input.Locked = false;
+                yield break;
+            }
             
             PlayerGrid.MoveBack(move);
         }

@@ -43,7 +43,7 @@ namespace com.evnetec.infra.ui.bubble {
 
       RectTransform t = this.transform as RectTransform;
       t.anchorMin = boxAnchor.min;
-      t.anchorMax = boxAnchor.max - boxAnchor.min;
+      t.anchorMax = boxAnchor.max;
       t.anchoredPosition = boxPosition;
 
       this.Label.text = text;

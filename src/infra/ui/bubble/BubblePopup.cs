@@ -38,6 +38,7 @@ namespace com.evnetec.infra.ui.bubble {
     private bool _finished;
 
     private bool _interactable;
+    private Coroutine _show;
 
     public IBubbleResolver Resolver { get; set; }
 
@@ -64,9 +65,12 @@ namespace com.evnetec.infra.ui.bubble {
 
     /// <summary>
     /// Clears Finished for the new page. Background, target and input wait for data.Delay, the same
-    /// delay the bubble waits.
+    /// delay the bubble waits; a page still waiting is dropped.
     /// </summary>
     public void Setup(BubblePopupData data, int pageIndex, string text, bool closeOnFinish) {
+      if (this._show != null) {
+        this.StopCoroutine(this._show);
+      }
       this._currentPage = data;
       this._currentPageIndex = pageIndex;
       this._closeOnFinish = closeOnFinish;
@@ -78,7 +82,7 @@ namespace com.evnetec.infra.ui.bubble {
       this.CanvasGroup.blocksRaycasts = true;
 
       if (data.Delay > 0f) {
-        this.StartCoroutine(this.Show(data.Delay));
+        this._show = this.StartCoroutine(this.Show(data.Delay));
       } else {
         this.DoShow();
       }
@@ -151,8 +155,9 @@ namespace com.evnetec.infra.ui.bubble {
     }
 
     /// <summary>
-    /// Setting true only starts the close. The getter turns true in DoFinish, after the bubble
-    /// animation, and AbstractTutorial waits for that. Setting false just clears the flag.
+    /// Setting true only starts the close, and drops the page if it is still waiting to show. The
+    /// getter turns true in DoFinish, after the bubble animation, and AbstractTutorial waits for
+    /// that. Setting false just clears the flag.
     /// </summary>
     public bool Finished {
       get { return this._finished; }
@@ -162,6 +167,9 @@ namespace com.evnetec.infra.ui.bubble {
           return;
         }
 
+        if (this._show != null) {
+          this.StopCoroutine(this._show);
+        }
         this.CanvasGroup.interactable = false;
 
         if (this.Resolver != null) {

@@ -49,11 +49,12 @@ namespace com.evnetec.smartturns.ui.component
 			_blocks[0] = SetupBlock(Block, ref pos, color1, color2, d);
 			for (var i = 1; i < (Rows * Cols); ++i) {
 				d += Delay;
+				// Column 0 of each row goes back to the left edge, one row down.
+				if (i % Cols == 0) {
+					pos.x = start.x;
+					pos.y -= BlockSize;
+				}
 				_blocks[i] = SetupBlock(Instantiate(Block), ref pos, color1, color2, d);
-				// After the last column, position goes back to column 0 of the next row down.
-				if ((i + 1) % Cols != 0) continue;
-				pos.x = start.x;
-				pos.y -= BlockSize;
 			}
 			_sequence.Play();
 		}

@@ -19,7 +19,11 @@ namespace com.evnetec.smartturns.ui.component
             var game       = Game.Instance;
             var classicMode = game.Mode as ClassicMode;
             // Without coins earned in classic mode the view behaves like a plain wallet view.
-            if( classicMode == null || classicMode.CoinsEarned <= 0) return;
+            if( classicMode == null || classicMode.CoinsEarned <= 0)
+            {
+                _canUpdate = true;
+                return;
+            }
             
             // Starts at balance minus earned coins so the animation shows the gain.
             Label.StartValue = game.Wallet.Value - classicMode.CoinsEarned;

@@ -18,15 +18,19 @@ namespace com.evnetec.smartturns.ui.popup
 		/// </summary>
 		public override bool Available {
 			set {
+				// Removing before adding keeps one listener of each when availability is set more than
+				// once, and the other state's listener goes.
 				if(value) {
+					Button.onClick.RemoveListener(GoToURL);
+					Button.onClick.RemoveListener(Purchase);
 					Button.onClick.AddListener(Purchase);
+					Product.OnPurchaseComplete -= OnPurchaseComplete;
 					Product.OnPurchaseComplete += OnPurchaseComplete;
 					AlternateIcon.SetActive(false);
 					MainIcon.SetActive(true);
 				} else {
-					// Purchase listeners are removed here, but each false assignment adds one more
-					// GoToURL listener.
 					Button.onClick.RemoveListener(Purchase);
+					Button.onClick.RemoveListener(GoToURL);
 					Button.onClick.AddListener(GoToURL);
 					Product.OnPurchaseComplete -= OnPurchaseComplete;
 					AlternateIcon.SetActive(true);
