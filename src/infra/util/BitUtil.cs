@@ -43,8 +43,8 @@ namespace com.evnetec.infra.util
         private const int      MaxValue = 3;
         private       byte[]   _data;
         private       int      _length;
-        [NonSerialized] private int      _b;
-        [NonSerialized] private int      _c;
+        [NonSerialized] private int      _shift;
+        [NonSerialized] private int      _byteIndex;
         
         /// <summary>
         /// Number of values that fit in the storage, which can be more than Length.
@@ -80,10 +80,10 @@ namespace com.evnetec.infra.util
             {
                 if( index < 0 || index >= _length )
                     throw new IndexOutOfRangeException("Given " + index + ". Expected: 0~" + ( _length - 1) );
-                _c = index % Base * 2;
+                _shift = index % Base * 2;
                 // Masks the 2-bit field for this index and shifts it down; index 6 reads bits 4-5
                 // of byte 1.
-                return ( _data[ index / Base ] & ( MaxValue << _c ) ) >> _c;
+                return ( _data[ index / Base ] & ( MaxValue << _shift ) ) >> _shift;
             }
             set
             {
@@ -93,11 +93,11 @@ namespace com.evnetec.infra.util
                 if( value < 0 || value > MaxValue )
                     throw new ArgumentOutOfRangeException("Given " + value + ". Expected: 0~"+MaxValue );
 
-                _b = index % Base * 2;
-                _c = index / Base;
+                _shift = index % Base * 2;
+                _byteIndex = index / Base;
                 // Clears the target field before OR-ing in the value so the neighbouring fields
                 // stay unchanged.
-                _data[ _c ] = (byte)( _data[ _c ] & ~( MaxValue << _b ) | ( value << _b ) );
+                _data[ _byteIndex ] = (byte)( _data[ _byteIndex ] & ~( MaxValue << _shift ) | ( value << _shift ) );
             }
         }
 

@@ -84,13 +84,13 @@ namespace com.evnetec.infra.util
         /// Ready becomes true after any attempt, whether it succeeded or failed; check Success for
         /// the outcome.
         /// </summary>
-        private void Finish( Action<DateTime,bool> acion, DateTime dateTime, bool success )
+        private void Finish( Action<DateTime,bool> action, DateTime dateTime, bool success )
         {
             Busy = false;
             Success = success;
             LastTime = dateTime;
             Ready = true;
-            if( acion != null ) acion( dateTime, success );
+            if( action != null ) action( dateTime, success );
         }
     }
 }

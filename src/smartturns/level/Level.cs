@@ -272,22 +272,22 @@ namespace com.evnetec.smartturns.level
 
         public void SaveState()
         {
-            var game = _mode as IGameModeWithAutoSave;
+            var autoSaveMode = _mode as IGameModeWithAutoSave;
 
-            if (game == null)
+            if (autoSaveMode == null)
                 return;
 
-            game.Save();
+            autoSaveMode.Save();
         }
 
         public void ClearState()
         {
-            var game = _mode as IGameModeWithAutoSave;
+            var autoSaveMode = _mode as IGameModeWithAutoSave;
             
-            if (game == null)
+            if (autoSaveMode == null)
                 return;
 
-            game.Clear();
+            autoSaveMode.Clear();
         }
 
         public void HistoryBack()

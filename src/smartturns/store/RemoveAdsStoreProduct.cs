@@ -23,10 +23,9 @@ namespace com.evnetec.smartturns.store
 			}
 			
 			// Also removes any banner objects still in the scene.
-			var toDestroy = UnityEngine.Object.FindObjectsOfType<Banner>();
-			foreach (var destroy in toDestroy)
+			foreach (var banner in UnityEngine.Object.FindObjectsOfType<Banner>())
 			{
-				UnityEngine.Object.Destroy(destroy.gameObject);
+				UnityEngine.Object.Destroy(banner.gameObject);
 			}
 		}
 	}

@@ -88,14 +88,14 @@ namespace com.evnetec.smartturns.ui.component
 			}
 		}
 
-		void SetIcon(bool v, int i, bool animated)
+		void SetIcon(bool filled, int i, bool animated)
 		{
 			var icon = _icons[i];
 			// The animation plays only when the filled state actually changes, so setting the same
 			// value again does not replay it.
-			icon.SetBool("animated", animated && _values[i] != v);
-			icon.SetBool("filled", v);
-			_values[i] = v;
+			icon.SetBool("animated", animated && _values[i] != filled);
+			icon.SetBool("filled", filled);
+			_values[i] = filled;
 		}
 	}
 }

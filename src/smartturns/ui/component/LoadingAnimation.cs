@@ -42,19 +42,19 @@ namespace com.evnetec.smartturns.ui.component
 			var start = new Vector2((-BlockSize * (Cols * 0.5f)) + (BlockSize * 0.5f), (BlockSize * (Rows * 0.5f)) - (BlockSize * 0.5f));
 			var pos = start;
         
-			var d = 0f;
+			var delay = 0f;
 			// Every completed loop checks whether Finish was called, so the animation stops only
 			// at the end of a loop.
 			_sequence = DOTween.Sequence().SetLoops(-1).OnStepComplete(CheckShouldFinish);
-			_blocks[0] = SetupBlock(Block, ref pos, color1, color2, d);
+			_blocks[0] = SetupBlock(Block, ref pos, color1, color2, delay);
 			for (var i = 1; i < (Rows * Cols); ++i) {
-				d += Delay;
+				delay += Delay;
 				// Column 0 of each row goes back to the left edge, one row down.
 				if (i % Cols == 0) {
 					pos.x = start.x;
 					pos.y -= BlockSize;
 				}
-				_blocks[i] = SetupBlock(Instantiate(Block), ref pos, color1, color2, d);
+				_blocks[i] = SetupBlock(Instantiate(Block), ref pos, color1, color2, delay);
 			}
 			_sequence.Play();
 		}

@@ -79,8 +79,8 @@ namespace com.evnetec.smartturns.ui.component
 
 		public override void Setup(IGameMode mode)
 		{
-			var challengeMode = mode as ClassicMode;
-			if (challengeMode == null) {
+			var classicMode = mode as ClassicMode;
+			if (classicMode == null) {
 				gameObject.SetActive(false);
 				return;
 			}
@@ -88,7 +88,7 @@ namespace com.evnetec.smartturns.ui.component
 			
 			if (_initialized) return;
 			_initialized = true;
-			_objective = challengeMode.Objective as ClassicObjective;
+			_objective = classicMode.Objective as ClassicObjective;
 		}
 		
 		public override void LevelStart()

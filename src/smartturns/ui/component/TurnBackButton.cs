@@ -26,14 +26,14 @@ namespace com.evnetec.smartturns.ui.component
             if( !_initialized )
             {
                 _initialized = true;
-                var moves = Game.Instance.Mode.Objective as IMovesObjective;
-                if( moves == null )
+                var objective = Game.Instance.Mode.Objective as IMovesObjective;
+                if( objective == null )
                 {
                     Debug.LogError( "Trying to create a turn back button out of a Moves Objective" );
                     return;
                 }
 
-                moves.MovesChanged += OnPlayerMove;
+                objective.MovesChanged += OnPlayerMove;
             }
 
 

@@ -23,7 +23,7 @@ namespace com.evnetec.smartturns.ui.popup
             _mode               =  Game.Instance.Mode;
         }
 
-        private void OnItemSelected( int index, bool success )
+        private void OnItemSelected( int index, bool isAlive )
         {
             if( _mode.PlayerHealth.IsAlive )
             {
