@@ -14,8 +14,7 @@ namespace com.evnetec.infra.util
             v = ( v & 0x33333333 ) + ( ( v >> 2 ) & 0x33333333 ); // temp
             // Adds nibbles into per-byte counts, then the multiply sums all bytes into the top
             // byte, which the shift extracts.
-            uint c = ( ( ( v + ( v >> 4 ) ) & 0xF0F0F0F ) * 0x1010101 ) >> 24; // count
-            return c;
+            return ( ( ( v + ( v >> 4 ) ) & 0xF0F0F0F ) * 0x1010101 ) >> 24;
         }
 
         public static int CountBits( ulong v )

@@ -63,7 +63,7 @@ namespace com.evnetec.smartturns.core
 
                 // Worked in decimal so store prices split cleanly; a 0.99 pack gives 0.0099 per
                 // coin.
-                _baseCoinPrice = (float)((decimal)product.Price / CoinBasePriceAmount);
+                _baseCoinPrice = (float)(product.Price / CoinBasePriceAmount);
 
                 return _baseCoinPrice;
             }

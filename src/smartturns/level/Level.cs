@@ -224,19 +224,15 @@ namespace com.evnetec.smartturns.level
         {
             _state = LevelFlowState.Won;
 
-            var game = Game.Instance;
-            
-            game.StateMachine.SetTrigger ("win");
+            Game.Instance.StateMachine.SetTrigger ("win");
         }
 
         private void OnLoseAnimationFinished()
         {
-            var game = Game.Instance;
-
             // A lost level goes to the lose screen; anything else ends the game without clearing
             // the save again.
             if (_state == LevelFlowState.Lose)
-                game.StateMachine.SetTrigger("lose");
+                Game.Instance.StateMachine.SetTrigger("lose");
             else
                 GameOver (false);
         }
@@ -249,8 +245,7 @@ namespace com.evnetec.smartturns.level
             _levelData = null;
             _mode.GameOver();
             
-            var game = Game.Instance;
-            game.StateMachine.SetTrigger ("game over");
+            Game.Instance.StateMachine.SetTrigger ("game over");
         }
         
         public void Exit()

@@ -18,14 +18,14 @@ namespace com.evnetec.smartturns.ui.component
 				// The classic text is built from the par and maximum moves. The challenge text
 				// shows the moves left.
 				ValueLabel.text = string.Format(Localization.Get("classic_moves_value"), classicObj.ParMoves, classicObj.MaxMoves);
-				TitleLabel.text = string.Format(Localization.Get("moves"));
+				TitleLabel.text = Localization.Get("moves");
 				return;
 			}
 			var challengeObj = objective as ChallengeObjective;
 			if (challengeObj == null) return;
 			var moves = challengeObj.Moves;
 			ValueLabel.text = moves.ToString();
-			TitleLabel.text = string.Format(Localization.Get(moves == 1 ? "move" : "moves"));
+			TitleLabel.text = Localization.Get(moves == 1 ? "move" : "moves");
 		}
 	}
 }

@@ -28,7 +28,7 @@ namespace com.evnetec.smartturns.ui.component
 				PurchaseButton.SetActive(true);
 				OkButton.SetActive(false);
 				MessageLabel.text = Localization.Get("no_more_lives");
-				PriceLabel.text = '§' + core.Game.Instance.CoinMarket.HeartPrice.ToString(string.Empty);
+				PriceLabel.text = '§' + core.Game.Instance.CoinMarket.HeartPrice.ToString();
 			}
 		}
 

@@ -30,8 +30,7 @@ namespace com.evnetec.smartturns.ui.popup
             // The popup closes itself when the whole sequence ends.
             _sequence = DOTween.Sequence()
                 .OnComplete( Close );
-            var fade = FadeDelay;
-            _sequence.Insert( fade, Background.DOFade( 0, FadeDuration ) );
+            _sequence.Insert( FadeDelay, Background.DOFade( 0, FadeDuration ) );
             // Move and scale share the delay and duration so the label reaches the target's
             // position and scale together.
             _sequence.Insert( InsertDelay, Label.transform.DOMove( target.position, InsertDuration ).SetEase( InsertEase ) );
