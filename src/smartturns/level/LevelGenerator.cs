@@ -105,7 +105,7 @@ namespace com.evnetec.smartturns.level
             {
                 weight += weights[i];
                 if (random < weight)
-                    return i + 2;
+                    return i + GenMinMoves;
             }
 
             // Reached only when NextDouble falls above the summed weights.

@@ -3,6 +3,7 @@ using UnityEngine;
 using com.evnetec.infra.persistence;
 using com.evnetec.infra.util;
 using com.evnetec.smartturns.achievements;
+using com.evnetec.smartturns.core;
 using com.evnetec.smartturns.core.player;
 
 namespace com.evnetec.smartturns.market
@@ -76,8 +77,8 @@ namespace com.evnetec.smartturns.market
 
         public bool CanPurchaseTheme
         {
-            // Purchases stop at 60 themes owned, matching ThemeLoader.ThemeCount.
-            get { return ThemePrice <= Wallet.Value && PurchasedThemesCount < 60; }
+            // Purchases stop once every theme is owned.
+            get { return ThemePrice <= Wallet.Value && PurchasedThemesCount < ThemeLoader.ThemeCount; }
         }
 
         /// <summary>

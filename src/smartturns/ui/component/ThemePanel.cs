@@ -39,8 +39,7 @@ namespace com.evnetec.smartturns.ui.component
 
         protected override int GetItemCount()
         {
-            // Fixed number of themes, indices 0 to 59.
-            return 60;
+            return ThemeLoader.ThemeCount;
         }
 
         protected override void Start()
