@@ -11,7 +11,7 @@ using com.evnetec.smartturns.ui.component;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 6 and 7: a Challenge run and taking a Challenge move back.
+    /// A Challenge run and taking a Challenge move back.
     /// </summary>
     public class ChallengeTests
     {

@@ -12,7 +12,7 @@ using com.evnetec.smartturns.ui.component;
 namespace Tests
 {
     /// <summary>
-    /// The rules under the Classic jobs: stars, milestones, coins, the quit penalty, lives, grids, the list.
+    /// The rules under Classic play: stars, milestones, coins, the quit penalty, lives, grids, the list.
     /// </summary>
     public class ClassicRulesTests
     {

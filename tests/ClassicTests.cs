@@ -13,7 +13,7 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 2-5 and 8: choosing a mode, picking, playing and finishing Classic levels, pause and back.
+    /// Choosing a mode, picking, playing and finishing Classic levels, pause and back.
     /// </summary>
     public class ClassicTests
     {

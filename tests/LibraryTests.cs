@@ -9,7 +9,7 @@ using com.valmeto;
 namespace Tests
 {
     /// <summary>
-    /// Job 21: the library's calls, as the README's example makes them.
+    /// The library's calls, as the README's example makes them.
     /// </summary>
     public class LibraryTests
     {

@@ -17,7 +17,7 @@ using com.evnetec.smartturns.mode.data;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 13 to 20: tutorials, sign-in, music and sound, days played, focus loss, share and
+    /// Tutorials, sign-in, music and sound, days played, focus loss, share and
     /// links, server time, loader and splash.
     /// </summary>
     public class ServicesTests

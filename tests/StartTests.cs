@@ -10,7 +10,7 @@ using com.evnetec.smartturns.ads;
 namespace Tests
 {
     /// <summary>
-    /// Job 1: the start, from Game.Awake through the splash and the services to the menu.
+    /// The start, from Game.Awake through the splash and the services to the menu.
     /// </summary>
     public class StartTests
     {

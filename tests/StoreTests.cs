@@ -18,7 +18,7 @@ using com.evnetec.smartturns.ui.popup;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 9 to 12: themes, hearts, the store and ads, played from the menu.
+    /// Themes, hearts, the store and ads, played from the menu.
     /// </summary>
     public class StoreTests
     {
